@@ -83,6 +83,8 @@ public class CourseMenu : MonoBehaviour
     // Returns to menu function
     public void MainMenu()
     {
+        // Leaving the hole ends the round.
+        GameObject.Find("CourseManager").GetComponent<CourseManager>().ResetGame();
         SceneManager.LoadScene("Main Menu");
     }
 

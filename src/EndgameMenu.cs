@@ -77,11 +77,13 @@ public class EndgameMenu : MonoBehaviour
 
     public void PlayAgain()
     {
+        courseManager.GetComponent<CourseManager>().ResetGame();
         SceneManager.LoadScene("Hole1");
     }
 
     public void ReturnToMenu()
     {
+        courseManager.GetComponent<CourseManager>().ResetGame();
         SceneManager.LoadScene("Main Menu");
     }
 

@@ -18,6 +18,8 @@ public class FlightMechanics : MonoBehaviour
     private Rigidbody rigidbody;
     
     private bool isReleased;
+    // Kept across ticks, so that Space held in one tick and let go in a later one is seen.
+    private bool triggerPressed;
     private Vector3 force;
     private Vector3 angularVelocity;
     private int counter;
@@ -31,9 +33,6 @@ public class FlightMechanics : MonoBehaviour
     public void FixedUpdate()
     {   
         // Get the keyboard for doing initial tests. 
-        bool triggerPressed = false;
-        // The test throw below can never start, because triggerPressed is true only while Space is
-        // held, and the release check needs Space up in the same tick.
         if (Input.GetKey(KeyCode.Space))
         {
             triggerPressed = true;

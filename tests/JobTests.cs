@@ -92,6 +92,17 @@ public class JobTests
     }
 
     [Fact]
+    public void SpaceTestThrowFliesTheDiscUntilItLands()
+    {
+        Host host = Play.Round("ann", "bob");
+        GameObject ann = Host.DiscInPlay();
+        host.Run("space");
+        Assert.True(ann.transform.position.z > 20);
+        Assert.Equal(1f, ann.transform.position.y, 4);
+        Assert.Equal("Disc 2", Host.DiscInPlay().name);
+    }
+
+    [Fact]
     public void HoledDiscsScoreAgainstParAndTheRoundMovesOnToTheEndPanel()
     {
         Host host = Play.Round("ann", "bob");
@@ -160,5 +171,11 @@ public class JobTests
         Assert.Null(GameObject.Find("Player 3"));
         Assert.Equal("EndgameMenu", GameObject.Find("ScoreboardCanvas").transform.parent.name);
         Assert.Equal(-100f, GameObject.Find("Buttons").transform.localPosition.y);
+
+        // Play again starts a new round, with no score carried over.
+        host.Run("click EndgameMenu PlayAgain");
+        Assert.Equal("Hole1", SceneManager.GetActiveScene().name);
+        Assert.Equal(0, Course().GetScore(1));
+        Assert.Equal(0, Course().GetScore(2));
     }
 }
