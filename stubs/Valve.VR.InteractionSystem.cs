@@ -200,12 +200,6 @@ namespace Valve.VR.InteractionSystem
             {
                 objectToAttach.transform.SetParent(transform);
             }
-            if ((flags & AttachmentFlags.SnapOnAttach) != 0)
-            {
-                Transform point = objectAttachmentPoint != null ? objectAttachmentPoint : transform;
-                objectToAttach.transform.position = point.position;
-                objectToAttach.transform.rotation = point.rotation;
-            }
             SetKinematic(objectToAttach, (flags & AttachmentFlags.TurnOnKinematic) != 0);
             objectToAttach.SendMessage("OnAttachedToHand", this, SendMessageOptions.DontRequireReceiver);
         }

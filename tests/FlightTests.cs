@@ -20,6 +20,7 @@ public class FlightTests
         Time.deltaTime = 0.02f;
 
         flight.ReleaseDisc(true);
+        flight.SetAngularVelocity(new Vector3(0, 20, 0));
         flight.FixedUpdate();
 
         // Flying level, the lift less the weight is over 0.1 N and capped there; the drag at a zero
@@ -29,5 +30,18 @@ public class FlightTests
         Assert.Equal(-0.7f * 0.25f * Mathf.Log(3, 10), force.z, 4);
         Assert.Equal(0f, force.x, 4);
         Assert.Equal(force.z, body.addedForce.z, 4);
+
+        // The roll torque, along the travel, comes on the first tick and then every 30th; the spin
+        // loses 0.1% a tick.
+        Assert.Equal(1 / 8000f, body.addedTorque.z, 6);
+        for (int tick = 1; tick < 30; tick++)
+        {
+            body.addedTorque = Vector3.zero;
+            flight.FixedUpdate();
+            Assert.Equal(Vector3.zero, body.addedTorque);
+        }
+        flight.FixedUpdate();
+        Assert.NotEqual(Vector3.zero, body.addedTorque);
+        Assert.Equal(20 * Mathf.Pow(0.999f, 31), flight.GetAngularVelocity().y, 4);
     }
 }

@@ -52,6 +52,30 @@ public class RuleTests
     }
 
     [Fact]
+    public void AttachEaseInCarriesTheDiscIntoTheHand()
+    {
+        Host host = Play.Round("ann");
+        GameObject disc = Host.DiscInPlay();
+        DiscMechanics mechanics = disc.GetComponent<DiscMechanics>();
+        mechanics.attachEaseIn = true;
+        Hand hand = Play.Find<Hand>("Hand");
+        float start = (hand.transform.position - disc.transform.position).magnitude;
+        hand.hoveringInteractable = disc.GetComponent<Interactable>();
+        hand.grip = true;
+        host.Frame();
+        host.Frame();
+        // Part way after one frame of the 0.15 s ease-in, in the hand once it is over.
+        float left = (hand.transform.position - disc.transform.position).magnitude;
+        Assert.InRange(left, 0.01f, start - 0.01f);
+        for (int frame = 0; frame < 8; frame++)
+        {
+            host.Frame();
+        }
+        Assert.True(mechanics.snapAttachEaseInCompleted);
+        Assert.InRange((hand.transform.position - disc.transform.position).magnitude, 0, 0.01f);
+    }
+
+    [Fact]
     public void GrippingHandCatchesAFlyingDiscFromTheThresholdOn()
     {
         Play.Round("ann");
