@@ -247,26 +247,13 @@ namespace UnityEngine.SceneManagement
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
-
     /// <summary>
-    /// A list of calls made on Invoke.
+    /// An event the inspector wires calls to; the scenes here wire none, so Invoke has nothing to call.
     /// </summary>
     public class UnityEvent
     {
-        private readonly List<UnityAction> calls = new List<UnityAction>();
-
-        public void AddListener(UnityAction call)
-        {
-            calls.Add(call);
-        }
-
         public void Invoke()
         {
-            foreach (UnityAction call in calls.ToArray())
-            {
-                call();
-            }
         }
     }
 }
