@@ -111,9 +111,12 @@ public class CourseManager : MonoBehaviour
         int playerIndex = player - 1;
         int holeIndex = currentHole - 1;
         int reqThrows = holePars[holeIndex];
+        // A replayed hole replaces the result the player already had on it, so take that back out.
+        if (playersThrowCount[playerIndex, holeIndex] > 0)
+        {
+            scores[playerIndex] -= playersThrowCount[playerIndex, holeIndex] - reqThrows;
+        }
         playersThrowCount[playerIndex, holeIndex] = throws;
-        // Calling this twice for the same player and hole would count the score twice, while the
-        // throw count is only overwritten.
         scores[playerIndex] += throws - reqThrows;
     }
 

@@ -114,6 +114,12 @@ public class FlightMechanics : MonoBehaviour
         float B = direction.magnitude;
         float C = this.transform.up.magnitude;
 
+        // With no horizontal travel there is no angle to the path; zero keeps the forces defined.
+        if (B == 0)
+        {
+            return 0;
+        }
+
         float angle = Mathf.Asin(A / (B * C));
 
         return angle; 
@@ -125,6 +131,12 @@ public class FlightMechanics : MonoBehaviour
         // Sine rule A / Sin(a) = B / Sin(b)
         float A = vector3.magnitude;
         float B = this.transform.up.magnitude;
+
+        // With no horizontal travel the cross product is zero, so there is no curve angle either.
+        if (A == 0)
+        {
+            return 0;
+        }
 
         float a = Mathf.Abs(Vector3.Dot(vector3, this.transform.up)); 
         float angle = Mathf.Asin(a / (A * B));

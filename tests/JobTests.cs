@@ -89,6 +89,10 @@ public class JobTests
         Play.Near(new Vector3(ann.transform.position.x, 0, ann.transform.position.z - 0.5f), player);
         Assert.Equal("4m", Play.Find<Text>("Distance").text);
         Assert.Equal("Throw 2", Play.Find<Text>("Throws").text);
+
+        // Thrown straight up, with no horizontal travel, the disc still comes down and hands on.
+        host.Run("throw 0 5 0 10");
+        Assert.Equal("Disc 2", Host.DiscInPlay().name);
     }
 
     [Fact]
@@ -130,7 +134,7 @@ public class JobTests
     [Fact]
     public void TriggerTogglesThePauseMenuInFrontOfThePlayer()
     {
-        Host host = Play.Round("ann");
+        Host host = Play.Round("ann", "bob");
         host.Run("trigger");
         Assert.NotNull(GameObject.Find("PausePanel"));
         Assert.NotNull(GameObject.Find("LaserPointer"));
@@ -146,6 +150,14 @@ public class JobTests
         Assert.Equal("Hole1", SceneManager.GetActiveScene().name);
         Assert.Equal(new Vector3(0, 1, 0), Host.DiscInPlay().transform.position);
         Assert.Equal("Throw 1", Play.Find<Text>("Throws").text);
+
+        // Ann holes out in one, the hole is replayed and she takes two: only the replay counts.
+        Play.Throw(host, "Chains");
+        host.Run("click CourseMenu Replay");
+        Play.Throw(host, "Terrain");
+        Play.Throw(host, "Terrain");
+        Play.Throw(host, "Chains");
+        Assert.Equal(-4, Course().GetScore(1));
         host.Run("click CourseMenu QuitGame");
         Assert.True(host.quit);
     }
