@@ -148,7 +148,6 @@ public class FlightMechanics : MonoBehaviour
     {
         float sideForce;
         Vector3 normalized = rigidbody.velocity.normalized;
-        normalized = normalized.normalized;
         // Inverse cube of the yaw speed. Zero spin gives infinity, which the clamp brings down to
         // 0.1.
         sideForce = 1 / Mathf.Pow(yawVelocity, 3);
