@@ -148,17 +148,17 @@ public class CourseManager : MonoBehaviour
     private Vector3 GetNewPlayerPosition(Vector3 discPosition)
     {
         // The cage position is used to get the direction from the cage to the disc
-        Vector3 cageTransform = GameObject.Find("Cage").transform.position;
+        Vector3 cagePosition = GameObject.Find("Cage").transform.position;
 
         // We want to do the calculations in 2 dimensions, and add the height back afterwards
-        cageTransform.y = 0;
+        cagePosition.y = 0;
         // Flattening both points means the direction is horizontal only. If the disc sits straight
         // above or below the cage, normalized gives zero and the player stands on the disc.
         discPosition.y = 0;
 
         // Calculate the position of the player as half a metre further from the cage
         // than the disc.
-        Vector3 posDifference = 0.5f * (discPosition - cageTransform).normalized;
+        Vector3 posDifference = 0.5f * (discPosition - cagePosition).normalized;
         // The player stands on the far side of the disc from the cage, so the throw goes toward
         // the basket.
         Vector3 playerPosition = discPosition + posDifference;

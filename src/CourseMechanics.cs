@@ -51,15 +51,15 @@ public class CourseMechanics : MonoBehaviour
             // collided with the terrain.
 
             // We want to get the direction but not with the height.
-            Vector3 planePlayback = rigidbody.velocity;
+            Vector3 nudge = rigidbody.velocity;
             // Ignores vertical speed so the nudge stays horizontal. With no horizontal speed the
             // nudge is zero.
-            planePlayback.y = 0;
+            nudge.y = 0;
 
             // Only move 20cm along the horizontal direction of travel.
-            planePlayback = planePlayback.normalized * 0.2f;
+            nudge = nudge.normalized * 0.2f;
 
-            Vector3 newPosition = transform.position + planePlayback;
+            Vector3 newPosition = transform.position + nudge;
             // Places the disc 1 m above the terrain at the nudged point, so it rests above the
             // ground ready for the next throw.
             newPosition.y = Terrain.activeTerrain.SampleHeight(newPosition) + 1.0f;

@@ -69,9 +69,9 @@ public class EndgameMenu : MonoBehaviour
         GameObject canvas = this.transform.GetChild(2).gameObject;
         // Moves the buttons up 100 units for each unused player slot; for example, 2 players out
         // of 4 gives +200.
-        int hm = (GameManager.MAX_PLAYERS - GameManager.GetNumPlayers()) * 100;
+        int buttonsOffset = (GameManager.MAX_PLAYERS - GameManager.GetNumPlayers()) * 100;
         Vector3 newPosition = canvas.GetComponent<RectTransform>().anchoredPosition3D;
-            newPosition.y += hm;
+        newPosition.y += buttonsOffset;
         canvas.GetComponent<RectTransform>().anchoredPosition3D = newPosition;
     }
 

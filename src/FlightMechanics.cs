@@ -127,9 +127,9 @@ public class FlightMechanics : MonoBehaviour
 
     private float CalculateAngleOfCurve(Vector3 direction)
     {
-        Vector3 vector3 = Vector3.Cross(direction, Vector3.up);
+        Vector3 side = Vector3.Cross(direction, Vector3.up);
         // Sine rule A / Sin(a) = B / Sin(b)
-        float A = vector3.magnitude;
+        float A = side.magnitude;
         float B = this.transform.up.magnitude;
 
         // With no horizontal travel the cross product is zero, so there is no curve angle either.
@@ -138,7 +138,7 @@ public class FlightMechanics : MonoBehaviour
             return 0;
         }
 
-        float a = Mathf.Abs(Vector3.Dot(vector3, this.transform.up)); 
+        float a = Mathf.Abs(Vector3.Dot(side, this.transform.up)); 
         float angle = Mathf.Asin(a / (A * B));
 
         return angle; 
